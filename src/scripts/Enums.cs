@@ -1,9 +1,7 @@
 using UnityEngine;
 
 public enum ColourType { Team, Wool, Head };
-public enum ControlMethod { TOUCH, FOLLOW, KEYS };
-public enum AppStore { ANDROID, IOS, EDITOR };
-public enum Store { Google, Amazon, IOS };
+public enum AppStore { GooglePlayStore, IOS, EDITOR };
 public enum RotationAxis { X, Y, Z };
 
 public enum Hat {

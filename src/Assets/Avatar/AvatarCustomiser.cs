@@ -74,7 +74,7 @@ public class AvatarCustomiser : MonoBehaviour
             Destroy(head.GetChild(0).gameObject);
         }
 
-        if(deco == Decoration.None)
+        if(deco == Decoration.NONE)
         {
             return;
         }

@@ -145,7 +145,7 @@ public class MainMenuManager : MonoBehaviour
 
     public void RestorePurchase()
     {
-
+        GameObject.Find("Store Manager").GetComponent<UnityIAP>().RestorePurchase();
     }
 
     public void BeginGame()

@@ -5,6 +5,7 @@ using UnityEngine.Purchasing;
 public class UnityIAP : MonoBehaviour, IStoreListener
 {
     private IStoreController controller;
+    private IExtensionProvider extensions;
 
     public const string PRODUCT_NOADS = "sheep_noads";
 
@@ -32,6 +33,7 @@ public class UnityIAP : MonoBehaviour, IStoreListener
         // Purchasing has succeeded initializing. Collect our Purchasing references.
         Debug.Log("UnityIAP.OnInitialized(...)");
         this.controller = controller;
+        this.extensions = extensions;
     }
 
     // Called when Unity IAP encounters an unrecoverable initialization error.
@@ -48,6 +50,12 @@ public class UnityIAP : MonoBehaviour, IStoreListener
     {
         Debug.Log("UnityIAP.BuyClicked(" + productId + ")");
         controller.InitiatePurchase(productId);
+    }
+
+    // Owned products come back through ProcessPurchase
+    public void RestorePurchase()
+    {
+        extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("UnityIAP.RestorePurchase(" + result + ")"));
     }
 
     public void OnPurchaseFailed(Product item, PurchaseFailureReason r)
