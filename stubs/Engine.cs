@@ -140,6 +140,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         internal bool awoken, started;
+        internal Dictionary<string, Action> messages = new Dictionary<string, Action>();
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
@@ -172,7 +173,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float time { get; internal set; }
+        public static float time => (float)(Engine.frame * (double)Engine.FrameTime);
         public static float timeScale = 1f;
     }
 
@@ -212,7 +213,6 @@ namespace UnityEngine
         internal static int assetDepth, frame;
         internal static string activeScene, pendingScene;
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal class Timer
         {
@@ -240,6 +240,7 @@ namespace UnityEngine
                 go.persistent = false;
             timers.Clear();
             doomed.Clear();
+            frame = 0;
             errors.Clear();
             pendingScene = scene;
             LoadPending();
@@ -254,27 +255,33 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            Time.time += FrameTime;
-            List<Component> all = Components();
-            Wake(all);
-            foreach (Component c in all.Where(Running))
-                if (!c.started && c.awoken)
-                {
-                    c.started = true;
-                    Send(c, "Start");
-                }
-            Broadcast("FixedUpdate");
-            Broadcast("Update");
+            List<Component> all = StartDue(), behaviours = all.Where(c => c is MonoBehaviour && c.started).ToList();
+            Broadcast(behaviours, "FixedUpdate");
+            Broadcast(behaviours, "Update");
             GUI.drawn.Clear();
-            Broadcast("OnGUI");
+            Broadcast(behaviours, "OnGUI");
             RunTimers();
-            foreach (UnityEngine.AI.NavMeshAgent agent in Components().OfType<UnityEngine.AI.NavMeshAgent>().Where(Running))
+            foreach (UnityEngine.AI.NavMeshAgent agent in all.OfType<UnityEngine.AI.NavMeshAgent>().Where(Running))
                 agent.Step();
             foreach (Object o in doomed.ToList())
                 Remove(o);
             doomed.Clear();
             Input.EndFrame();
             LoadPending();
+        }
+
+        // Awake for what became active, then Start before the first Update
+        static List<Component> StartDue()
+        {
+            List<Component> all = Components();
+            Wake(all);
+            foreach (Component c in all)
+                if (!c.started && c.awoken && Running(c))
+                {
+                    c.started = true;
+                    Send(c, "Start");
+                }
+            return all;
         }
 
         internal static List<Component> Components() => objects.SelectMany(o => o.components).ToList();
@@ -284,10 +291,10 @@ namespace UnityEngine
 
         static bool Running(Component c) => c && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
 
-        static void Broadcast(string message)
+        static void Broadcast(List<Component> behaviours, string message)
         {
-            foreach (Component c in Components())
-                if (c is MonoBehaviour && c.started && Running(c))
+            foreach (Component c in behaviours)
+                if (Running(c))
                     Send(c, message);
         }
 
@@ -306,17 +313,17 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour))
                 return false;
-            Type type = c.GetType();
-            if (!methods.TryGetValue((type, name), out MethodInfo m))
+            if (!c.messages.TryGetValue(name, out Action call))
             {
-                for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                MethodInfo m = null;
+                for (Type t = c.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                methods[(type, name)] = m;
+                c.messages[name] = call = m == null ? null : (Action)Delegate.CreateDelegate(typeof(Action), c, m);
             }
-            if (m == null)
+            if (call == null)
                 return false;
-            try { m.Invoke(c, null); }
-            catch (TargetInvocationException e) { Error(e.InnerException.ToString()); }
+            try { call(); }
+            catch (Exception e) { Error(e.ToString()); }
             return true;
         }
 
@@ -345,7 +352,7 @@ namespace UnityEngine
 
         static void RunTimers()
         {
-            List<Timer> due = timers.Where(t => t.frame <= frame && t.due <= Time.time + 0.0001f).OrderBy(t => t.due).ToList();
+            List<Timer> due = timers.Where(t => t.frame <= frame && t.due <= Time.time + FrameTime / 2).OrderBy(t => t.due).ToList();
             foreach (Timer t in due)
             {
                 if (!timers.Contains(t))
@@ -401,7 +408,7 @@ namespace UnityEngine
             activeScene = scene;
             building = true;
             try { build(); } finally { building = false; }
-            Wake(Components());
+            StartDue();
         }
 
         // Instantiate: copies the tree; fields that point inside it point at the copies
@@ -447,6 +454,7 @@ namespace UnityEngine
             {
                 Component copy = (Component)c.Clone();
                 copy.awoken = copy.started = false;
+                copy.messages = new Dictionary<string, Action>();
                 go.Attach(copy);
                 map[c] = copy;
             }

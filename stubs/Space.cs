@@ -73,7 +73,10 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public Color backgroundColor;
 
-        public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+        static Camera found;
+
+        public static Camera main => found && found.gameObject.activeInHierarchy && found.tag == "MainCamera" ? found
+            : found = GameObject.FindGameObjectsWithTag("MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
         float Focal => Screen.height / 2f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
@@ -154,24 +157,29 @@ namespace UnityEngine
     // A box round its object
     public class Collider : Component
     {
+        internal static readonly List<Collider> all = new List<Collider>();
         public Vector3 center, size = Vector3.one;
+
+        public Collider() { all.Add(this); }
+        internal override void Cloned() => all.Add(this);
+
+        static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
 
         internal bool Hit(Ray ray, float grow, float maxDistance, out RaycastHit hit)
         {
             hit = default;
             Vector3 c = transform.position + center, half = size / 2 + Vector3.one * grow;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
-            float[] min = { c.x - half.x, c.y - half.y, c.z - half.z }, max = { c.x + half.x, c.y + half.y, c.z + half.z };
             for (int i = 0; i < 3; i++)
             {
-                if (Math.Abs(d[i]) < 1e-8f)
+                float o = Axis(ray.origin, i), d = Axis(ray.direction, i), min = Axis(c, i) - Axis(half, i), max = Axis(c, i) + Axis(half, i);
+                if (Math.Abs(d) < 1e-8f)
                 {
-                    if (o[i] < min[i] || o[i] > max[i])
+                    if (o < min || o > max)
                         return false;
                     continue;
                 }
-                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                float t1 = (min - o) / d, t2 = (max - o) / d;
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
@@ -199,8 +207,9 @@ namespace UnityEngine
     {
         static IEnumerable<RaycastHit> Cast(Ray ray, float grow, float maxDistance, int mask)
         {
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
-                if ((mask & (1 << c.gameObject.layer)) != 0 && c.Hit(ray, grow, maxDistance, out RaycastHit hit))
+            Collider.all.RemoveAll(c => !c);
+            foreach (Collider c in Collider.all.ToList())
+                if (!c.gameObject.asset && c.gameObject.activeInHierarchy && (mask & (1 << c.gameObject.layer)) != 0 && c.Hit(ray, grow, maxDistance, out RaycastHit hit))
                     yield return hit;
         }
 
