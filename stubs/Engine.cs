@@ -24,7 +24,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
         internal Object Clone() => (Object)MemberwiseClone();
 
         public static GameObject Instantiate(GameObject original) => Engine.Copy(original, null);

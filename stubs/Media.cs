@@ -117,7 +117,6 @@ namespace UnityEngine
         readonly Dictionary<string, (float length, string evt)> clips = new Dictionary<string, (float, string)>();
 
         public void AddClip(string trigger, float length, string animationEvent) => clips[trigger] = (length, animationEvent);
-        public object GetValue(string name) => values.TryGetValue(name, out object v) ? v : null;
 
         public void SetBool(string name, bool value) => values[name] = value;
         public void SetFloat(string name, float value) => values[name] = value;

@@ -8,7 +8,6 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
     public enum PurchaseProcessingResult { Complete, Pending }
@@ -16,7 +15,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id;
-        public ProductType type;
     }
 
     public class Product

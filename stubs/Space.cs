@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
         public Transform root => up == null ? this : up.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -161,7 +161,7 @@ public class JobTests : Play
         Assert.True(leader.score > 0);
         Assert.Contains(leader.name + " Score: ", playing);
         Transform label = leader.transform.GetChild(0), camera = Camera.main.transform;
-        Assert.True(Vector3.Dot(label.forward, (camera.position - label.position).normalized) > 0.99f);
+        Assert.True((label.rotation * new Vector3(0, 0, 1) - (camera.position - label.position).normalized).magnitude < 0.1f);
         Assert.True(Camera.main.fieldOfView < 45);
         Assert.True(Math.Abs(camera.position.x - player.transform.position.x) < 0.1f);
         Assert.Contains(GameObject.FindGameObjectsWithTag("SeeThrough"), tree => tree.GetComponent<Renderer>().material.shader.name == "Transparent");
