@@ -148,6 +148,7 @@ public class JobTests : Play
     {
         string start = Game();
         Assert.Contains("Label Time: 120 SECS", start);
+        Assert.True(Camera.main.fieldOfView > 80);
         GameObject player = GameObject.Find("Player");
         Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPointPlayer"), p => p.transform.position == player.transform.position);
         Runner[] cpus = UnityEngine.Object.FindObjectsOfType<Runner>().Where(r => !r.Controllable).ToArray();
@@ -160,6 +161,7 @@ public class JobTests : Play
         Runner leader = cpus.OrderBy(r => r.score).Last();
         Assert.True(leader.score > 0);
         Assert.Contains(leader.name + " Score: ", playing);
+        Assert.Equal(cpus[0].TeamColour, GameObject.Find("Indicator " + cpus[0].name).transform.GetChild(0).GetChild(0).GetComponent<Image>().color);
         Transform label = leader.transform.GetChild(0), camera = Camera.main.transform;
         Assert.True((label.rotation * new Vector3(0, 0, 1) - (camera.position - label.position).normalized).magnitude < 0.1f);
         Assert.True(Camera.main.fieldOfView < 45);
@@ -182,6 +184,8 @@ public class JobTests : Play
         Wait(1);
         Do("touch");
         Assert.True(player.position.z > z + 1);
+        Wait(2);
+        Assert.Equal(player.position.z - 8, Camera.main.transform.position.z, 0.1f);
 
         PlayerPrefs.SetInt("ControlMethod", 1);
         Game();

@@ -22,6 +22,7 @@ public abstract class Play : IDisposable
         Input.SetMouse(null);
         Input.SetTouch(null);
         Input.SetAxes(0, 0);
+        AudioListener.pause = false;
         Console.SetOut(output);
     }
 
