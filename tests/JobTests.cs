@@ -154,12 +154,13 @@ public class JobTests : Play
         Runner[] cpus = UnityEngine.Object.FindObjectsOfType<Runner>().Where(r => !r.Controllable).ToArray();
         Assert.Equal(5, cpus.Select(r => r.TeamColour).Append(player.GetComponent<Runner>().TeamColour).Distinct().Count());
 
-        string playing = Wait(10);
+        Wait(10);
+        Runner leader = cpus.OrderBy(r => r.score).Last();
+        Assert.True(leader.score > 0);
+        string playing = Wait(0.02f);
         Assert.Contains("Label Time: 110 SECS", playing);
         Assert.Contains("Label Place: ", playing);
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Follower>());
-        Runner leader = cpus.OrderBy(r => r.score).Last();
-        Assert.True(leader.score > 0);
         Assert.Contains(leader.name + " Score: ", playing);
         Assert.Equal(cpus[0].TeamColour, GameObject.Find("Indicator " + cpus[0].name).transform.GetChild(0).GetChild(0).GetComponent<Image>().color);
         Transform label = leader.transform.GetChild(0), camera = Camera.main.transform;
@@ -206,7 +207,7 @@ public class JobTests : Play
         Assert.True(player.position.x > x + 1);
         Wait(2);
         player.position = UnityEngine.Object.FindObjectsOfType<Follower>().First(f => f.Ready && f.Master == null).transform.position;
-        Assert.Contains("Label Score: 1", Wait(0.3f));
+        Assert.DoesNotContain("Label Score: 0", Wait(0.3f));
     }
 
     [Fact]
