@@ -26,12 +26,9 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         internal Object Clone() => (Object)MemberwiseClone();
 
-        public static GameObject Instantiate(GameObject original) => Engine.Copy(original, null);
-
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
         {
-            GameObject copy = Engine.Copy(original, go => { go.transform.position = position; go.transform.rotation = rotation; go.transform.parent = parent; });
-            return copy;
+            return Engine.Copy(original, go => { go.transform.position = position; go.transform.rotation = rotation; go.transform.parent = parent; });
         }
 
         public static void Destroy(Object obj) => Engine.doomed.Add(obj);
@@ -142,8 +139,6 @@ namespace UnityEngine
         internal Dictionary<string, Action> messages = new Dictionary<string, Action>();
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 
         // A copy made by Instantiate gets its own state where Unity gives it one
         internal virtual void Cloned() { }
@@ -434,7 +429,7 @@ namespace UnityEngine
                     }
                 c.Cloned();
             }
-            place?.Invoke(root);
+            place(root);
             if (!root.asset && !building)
                 Wake(Tree(root).SelectMany(o => o.components).ToList());
             return root;
