@@ -7,26 +7,24 @@ namespace UnityEngine
 {
     public class Transform : Component
     {
-        Vector3 local;
-        Quaternion localRot = Quaternion.identity;
         Transform up;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localScale = Vector3.one;
-        public Vector3 localPosition { get => local; set => local = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
-            get => up == null ? local : up.position + up.rotation * local;
-            set => local = up == null ? value : Quaternion.Inverse(up.rotation) * (value - up.position);
+            get => up == null ? localPosition : up.position + up.rotation * localPosition;
+            set => localPosition = up == null ? value : Quaternion.Inverse(up.rotation) * (value - up.position);
         }
 
         public Quaternion rotation
         {
-            get => up == null ? localRot : up.rotation * localRot;
-            set => localRot = up == null ? value : Quaternion.Inverse(up.rotation) * value;
+            get => up == null ? localRotation : up.rotation * localRotation;
+            set => localRotation = up == null ? value : Quaternion.Inverse(up.rotation) * value;
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
@@ -51,7 +49,7 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) => localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
+        public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         public void LookAt(Transform target) => LookAt(target.position);
 
         public void LookAt(Vector3 worldPosition)

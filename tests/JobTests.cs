@@ -312,39 +312,41 @@ public class JobTests : Play
         Assert.Equal(1, Pref("CanSpin"));
     }
 
+    // NoAds saved, Button No Ads gone and the banner hidden; or none of them
+    void AssertNoAds(bool granted, string screen)
+    {
+        Assert.Equal(granted ? 1 : 0, Pref("NoAds"));
+        Assert.Equal(!granted, screen.Contains("Button No Ads"));
+        if (granted)
+            Assert.Contains("Banner: hidden", Output);
+    }
+
     [Fact]
     public void RemoveAdsIsSavedOnlyOncePaidOrOwned()
     {
         Start("Main Menu");
-        Assert.Contains("Button No Ads", Do("Main Menu Manager.RemoveAds"));
+        AssertNoAds(false, Do("Main Menu Manager.RemoveAds"));
         Assert.Contains("OnPurchaseFailed(sheep_noads, PaymentDeclined)", Output);
-        Assert.Equal(0, Pref("NoAds"));
 
         BillingStandIn.paid.Add("sheep_noads");
-        Assert.DoesNotContain("Button No Ads", Do("Main Menu Manager.RemoveAds"));
-        Assert.Equal(1, Pref("NoAds"));
-        Assert.Contains("Banner: hidden", Output);
+        AssertNoAds(true, Do("Main Menu Manager.RemoveAds"));
 
         PlayerPrefs.SetInt("NoAds", 0);
         Game();
         Assert.Contains("Button No Ads", Do("key Q"));
-        Assert.DoesNotContain("Button No Ads", Do("UI Manager.RemoveAds"));
+        AssertNoAds(true, Do("UI Manager.RemoveAds"));
         Assert.Contains("DuplicateTransaction", Output);
-        Assert.Equal(1, Pref("NoAds"));
     }
 
     [Fact]
     public void RestorePurchaseBringsBackAnOwnedNoAds()
     {
         Start("Main Menu");
-        Assert.Contains("Button No Ads", Do("Main Menu Manager.RestorePurchase"));
+        AssertNoAds(false, Do("Main Menu Manager.RestorePurchase"));
         Assert.Contains("UnityIAP.RestorePurchase(True)", Output);
-        Assert.Equal(0, Pref("NoAds"));
 
         BillingStandIn.owned.Add("sheep_noads");
-        Assert.DoesNotContain("Button No Ads", Do("Main Menu Manager.RestorePurchase"));
-        Assert.Equal(1, Pref("NoAds"));
-        Assert.Contains("Banner: hidden", Output);
+        AssertNoAds(true, Do("Main Menu Manager.RestorePurchase"));
     }
 
     [Fact]
