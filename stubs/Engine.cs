@@ -32,6 +32,7 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) => Engine.doomed.Add(obj);
+        public static void DestroyImmediate(Object obj) => Engine.Remove(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -367,7 +368,7 @@ namespace UnityEngine
             timers.RemoveAll(t => !(t.owner is null) && !t.owner);
         }
 
-        static void Remove(Object o)
+        internal static void Remove(Object o)
         {
             if (o is GameObject go)
             {

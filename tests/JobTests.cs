@@ -95,6 +95,7 @@ public class JobTests : Play
     public void HatsAreBrowsedRoundWornAndBought()
     {
         PlayerPrefs.SetInt("Gems", 25);
+        PlayerPrefs.SetInt("Wool Colour", 1);
         Start("Main Menu");
         Do("Main Menu Manager.ShowPanelCustomise");
         string locked = Do("Unlock Manager.PreviousHat");
@@ -111,6 +112,9 @@ public class JobTests : Play
 
         Do("Unlock Manager.NextHat");
         Assert.Equal("deco_horns", head.GetChild(0).name);
+        Do("Unlock Manager.NextHat");
+        Assert.Equal(new Color(0.2f, 0.2f, 0.2f), head.GetChild(0).GetComponent<Renderer>().material.color);
+        Do("Unlock Manager.PreviousHat");
         Assert.Contains("Panel Main Title", Do("Unlock Manager.SelectHat"));
         Assert.Equal(1, Pref("Hat"));
         Assert.Equal(0, Pref("Gems"));
@@ -187,6 +191,13 @@ public class JobTests : Play
         Assert.True(player.position.z > z + 1);
         Wait(2);
         Assert.Equal(player.position.z - 8, Camera.main.transform.position.z, 0.1f);
+        Do("touch 540 900");
+        Do("touch 800 900");
+        Do("touch");
+        Do("touch 540 900");
+        Do("touch 540 900");
+        Do("touch");
+        Assert.Equal(90, player.eulerAngles.y, 1);
 
         PlayerPrefs.SetInt("ControlMethod", 1);
         Game();

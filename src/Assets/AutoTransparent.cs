@@ -24,6 +24,7 @@ public class AutoTransparent : MonoBehaviour
     void Start()
     {
         myRenderer = GetComponent<Renderer>();
+        GetRenderers();
 
         InvokeRepeating("CheckTransparency", m_FallOff, 0.05f);
 

@@ -71,7 +71,7 @@ public class AvatarCustomiser : MonoBehaviour
     {
         if(head.childCount > 0)
         {
-            Destroy(head.GetChild(0).gameObject);
+            DestroyImmediate(head.GetChild(0).gameObject);
         }
 
         if(deco == Decoration.NONE)

@@ -12,11 +12,12 @@ public class Indicator : MonoBehaviour
     private Runner runner;
     private Transform player;
 
-    private float maxDistance = Screen.height;
+    private float maxDistance;
 
     // Start is called before the first frame update
     void Start()
     {
+        maxDistance = Screen.height;
         runner = target.gameObject.GetComponent<Runner>();
         player = GameObject.Find("Player").transform;
         Invoke("SetColour", 0.1f);

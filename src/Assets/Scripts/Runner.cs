@@ -353,7 +353,8 @@ public class Runner : MonoBehaviour
               
                 myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
                             
-                transform.rotation = Quaternion.LookRotation(CurrentDirection);
+                if (CurrentDirection != Vector3.zero)
+                    transform.rotation = Quaternion.LookRotation(CurrentDirection);
             }
             else
             {
