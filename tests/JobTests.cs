@@ -113,7 +113,7 @@ public class JobTests : Play
         Do("Unlock Manager.NextHat");
         Assert.Equal("deco_horns", head.GetChild(0).name);
         Do("Unlock Manager.NextHat");
-        Assert.Equal(new Color(0.2f, 0.2f, 0.2f), head.GetChild(0).GetComponent<Renderer>().material.color);
+        Assert.Equal(Find<UnlockManager>("Unlock Manager").WoolColours[1], head.GetChild(0).GetComponent<Renderer>().material.color);
         Do("Unlock Manager.PreviousHat");
         Assert.Contains("Panel Main Title", Do("Unlock Manager.SelectHat"));
         Assert.Equal(1, Pref("Hat"));
