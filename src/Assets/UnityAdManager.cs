@@ -59,8 +59,7 @@ public class UnityAdManager : MonoBehaviour
             yield return new WaitForSeconds(0.25f);
         }
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 
         if (ad != null)
         {
@@ -87,8 +86,7 @@ public class UnityAdManager : MonoBehaviour
             yield return null;
         }
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 
         if (ad != null)
         {

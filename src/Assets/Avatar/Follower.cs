@@ -91,8 +91,6 @@ public class Follower : MonoBehaviour
 
             var distanceToMaster = Vector3.Distance(transform.position, Master.transform.position);
 
-            var directionToMaster = Master.transform.position - transform.position;
-
             Vector3 newDestination = Master.transform.position;
 
             lookAtPos = Master.transform.position;
@@ -139,9 +137,7 @@ public class Follower : MonoBehaviour
 
             animator.SetFloat("Speed", 0.2f);
 
-            Vector3 newDestination = nextWaypoint;
-
-            myDestination = newDestination;
+            myDestination = nextWaypoint;
 
         }
 
@@ -168,11 +164,11 @@ public class Follower : MonoBehaviour
 
         Runner masterRunner = master.GetComponent<Runner>();
 
-        avatar.GetComponent<AvatarCustomiser>().SetWoolColour(master.GetComponent<Runner>().WoolColour);
-        avatar.GetComponent<AvatarCustomiser>().SetHeadAndLegsColour(master.GetComponent<Runner>().HeadAndLegsColour);
-        avatar.GetComponent<AvatarCustomiser>().SetDecoration(master.GetComponent<Runner>().Decoration);
+        avatar.GetComponent<AvatarCustomiser>().SetWoolColour(masterRunner.WoolColour);
+        avatar.GetComponent<AvatarCustomiser>().SetHeadAndLegsColour(masterRunner.HeadAndLegsColour);
+        avatar.GetComponent<AvatarCustomiser>().SetDecoration(masterRunner.Decoration);
 
-        exclamation.GetComponent<Renderer>().material.color = master.GetComponent<Runner>().TeamColour;
+        exclamation.GetComponent<Renderer>().material.color = masterRunner.TeamColour;
 
         ShowExclamation();
 

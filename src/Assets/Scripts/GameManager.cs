@@ -80,7 +80,7 @@ public class GameManager : MonoBehaviour
         teamColours.Remove(myColour);
 
         // Assign CPU colours
-        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner"); ;
+        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner");
         foreach (GameObject go in runners)
         {
             if (go.name != "Player")
@@ -95,8 +95,6 @@ public class GameManager : MonoBehaviour
     private void AssignModelColours()
     {
         GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner");
-        List<Color> teamColours = new List<Color>(unlockManager.TeamColours);
-        List<Color> woolColours = new List<Color>(unlockManager.WoolColours);
 
         // Assign CPU colours
         foreach (GameObject go in runners)
@@ -117,7 +115,7 @@ public class GameManager : MonoBehaviour
         GameObject.Find("Player").GetComponent<Runner>().SetHat(myHat);
 
         // Assign CPU hats
-        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner"); ;
+        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner");
         foreach (GameObject go in runners)
         {
             if (go.name != "Player" && Random.Range(0f, 1f) >= 0.75f)
@@ -134,7 +132,7 @@ public class GameManager : MonoBehaviour
         GameObject.Find("Player").GetComponent<Runner>().SetDecoration(myDecoration);
 
         // Assign CPU decorations
-        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner"); ;
+        GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner");
         foreach (GameObject go in runners)
         {
             if (go.name != "Player" && Random.Range(0f, 1f) >= 0.75f)
@@ -261,7 +259,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < runners.Count; i++)
         {
-            if (runners[i] == GameObject.Find("Player").gameObject)
+            if (runners[i] == GameObject.Find("Player"))
             {
                 place = i + 1;
             }
@@ -300,7 +298,7 @@ public class GameManager : MonoBehaviour
         {
             GameObject.Find("Player").GetComponent<Runner>().Boost();
             uiManager.HideBoost();
-            PlayerPrefs.SetInt("Gems", gems -= 5);
+            PlayerPrefs.SetInt("Gems", gems - 5);
         }
     }
 }

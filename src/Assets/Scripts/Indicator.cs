@@ -63,11 +63,7 @@ public class Indicator : MonoBehaviour
         }
 
 
-        transform.position = new Vector3(
-          targetScreenPosition.x,
-          targetScreenPosition.y,
-          targetScreenPosition.z
-        );
+        transform.position = targetScreenPosition;
     }
 
 

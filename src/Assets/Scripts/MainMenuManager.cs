@@ -39,7 +39,7 @@ public class MainMenuManager : MonoBehaviour
         }
 
 
-        AudioListener.pause = PlayerPrefs.GetInt("MuteAudio") == 1 ? true : false;
+        AudioListener.pause = PlayerPrefs.GetInt("MuteAudio") == 1;
 
         if(PlayerPrefs.GetInt("NoAds") == 1)
         {

@@ -74,8 +74,7 @@ public class Runner : MonoBehaviour
         get
         {
             float newr = Controllable ? 1f : 0.5f;
-            int additive = Controllable ? 1 : 1;
-            return Mathf.Clamp(score + 1, additive, 3) * newr;
+            return Mathf.Clamp(score + 1, 1, 3) * newr;
         }
     }
 
@@ -210,7 +209,7 @@ public class Runner : MonoBehaviour
         {
             uiManager.UpdateScore(score);
         }
-        uiManager.GetComponent<UIManager>().UpdatePlace();
+        uiManager.UpdatePlace();
     }
 
     public void Boost ()
@@ -244,7 +243,7 @@ public class Runner : MonoBehaviour
         }
 
         boosted = false;
-        gameObject.GetComponentInChildren<ParticleSystem>().transform.gameObject.GetComponent<ParticleRepeater>().KillMe();
+        gameObject.GetComponentInChildren<ParticleSystem>().GetComponent<ParticleRepeater>().KillMe();
     }
 
     private void CheckForFollowers ()
@@ -313,9 +312,9 @@ public class Runner : MonoBehaviour
             if (Physics.Raycast(camRay, out floorHit, 1000, mask))
             {
                 SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
-                CurrentSpeed = Speed * SpeedModifier * currentBoost; ;
+                CurrentSpeed = Speed * SpeedModifier * currentBoost;
 
-                Vector3 playerToMouse = new Vector3(floorHit.point.x, floorHit.point.y, floorHit.point.z);
+                Vector3 playerToMouse = floorHit.point;
                 CurrentDirection = (playerToMouse - transform.position).normalized;
 
                 myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
@@ -330,7 +329,7 @@ public class Runner : MonoBehaviour
             {
                 CurrentDirection = keysInput;
                 SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
-                CurrentSpeed = Speed * SpeedModifier * currentBoost; ;
+                CurrentSpeed = Speed * SpeedModifier * currentBoost;
 
                 myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
 

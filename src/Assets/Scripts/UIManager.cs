@@ -154,7 +154,7 @@ public class UIManager : MonoBehaviour
         yield return new WaitForSeconds(delay);
         EventSystem.current.SetSelectedGameObject(null);
         EventSystem.current.SetSelectedGameObject(button);
-        button.GetComponent<UnityEngine.UI.Button>().Select();
+        button.GetComponent<Button>().Select();
     }
 
     public static string Ordinal(int number)
