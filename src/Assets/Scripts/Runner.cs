@@ -73,8 +73,8 @@ public class Runner : MonoBehaviour
     {
         get
         {
-            float newr = Controllable ? 1f : 0.5f;
-            return Mathf.Clamp(score + 1, 1, 3) * newr;
+            float radiusScale = Controllable ? 1f : 0.5f;
+            return Mathf.Clamp(score + 1, 1, 3) * radiusScale;
         }
     }
 
@@ -314,13 +314,13 @@ public class Runner : MonoBehaviour
                 SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
                 CurrentSpeed = Speed * SpeedModifier * currentBoost;
 
-                Vector3 playerToMouse = floorHit.point;
-                CurrentDirection = (playerToMouse - transform.position).normalized;
+                Vector3 mousePoint = floorHit.point;
+                CurrentDirection = (mousePoint - transform.position).normalized;
 
                 myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
                 transform.position = new Vector3(transform.position.x, startY, transform.position.z); // Keep the player on the ground
 
-                transform.LookAt(new Vector3(playerToMouse.x, transform.position.y, playerToMouse.z));
+                transform.LookAt(new Vector3(mousePoint.x, transform.position.y, mousePoint.z));
             }
         }
         else
